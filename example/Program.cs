@@ -5,12 +5,29 @@ using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
 
+string seen = null, shown = null;
+int stableFrames = 0;
 Scene.Load(args.Length > 0 ? args[0] : "Player");
-Console.Write(TextScreen.Draw());
+Show();
 for (string line; (line = Console.ReadLine()) != null && line.Trim() != "quit";)
 {
-    Console.WriteLine(TextScreen.Click(line.Trim()));
-    Console.Write(TextScreen.Draw());
+    // Each screen that stays a simulated second is printed, so the steps between show too.
+    string refused = TextScreen.Click(line.Trim(), () =>
+    {
+        string screen = TextScreen.Draw();
+        stableFrames = screen == seen ? stableFrames + 1 : 0;
+        seen = screen;
+        if (stableFrames == 50) Show();
+    });
+    if (refused != null) Console.WriteLine(refused);
+    Show();
+}
+
+// Prints the screen unless it is the one printed last.
+void Show()
+{
+    string screen = TextScreen.Draw();
+    if (screen != shown) Console.Write(shown = screen);
 }
 
 /// <summary>
@@ -50,13 +67,16 @@ public static class TextScreen
         return screen.ToString();
     }
 
-    public static string Click(string name)
+    /// <summary>
+    /// Clicks the shown button of that name and runs the frames that follow; says why not, if not.
+    /// </summary>
+    public static string Click(string name, Action afterFrame = null)
     {
         var shown = Shown(Scene.Root, 0).Select(s => s.obj.GetComponent<Button>()).FirstOrDefault(b => b != null && b.gameObject.name == name);
         if (shown == null) return "No button " + name + " is shown.";
         if (!shown.interactable) return name + " can't be clicked now.";
         shown.onClick.Invoke();
-        Engine.Run();
-        return "Clicked " + name + ".";
+        Engine.Run(afterFrame);
+        return null;
     }
 }

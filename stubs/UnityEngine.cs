@@ -195,7 +195,8 @@ namespace UnityEngine
 
     /// <summary>
     /// The frame loop: fixed steps of 0.02 simulated seconds. Run goes on until no coroutine has
-    /// waited for a whole simulated second; Reset starts a new scene from nothing.
+    /// waited for a whole simulated second, calling afterFrame after each step; Reset starts a new
+    /// scene from nothing.
     /// </summary>
     public static class Engine
     {
@@ -208,7 +209,7 @@ namespace UnityEngine
                 waiting.Add((time + ((routine.Current as WaitForSeconds)?.seconds ?? 0), routine));
         }
 
-        public static void Run()
+        public static void Run(Action afterFrame = null)
         {
             for (int idle = 0; idle < 50; idle = waiting.Count > 0 ? 0 : idle + 1)
             {
@@ -220,6 +221,7 @@ namespace UnityEngine
                     waiting.Remove(due);
                     StartCoroutine(due.routine);
                 }
+                afterFrame?.Invoke();
             }
         }
 

@@ -84,7 +84,7 @@ public class GameTests
         Scene.Load("Ann");
         foreach (int prize in GameManager.Instance.PrizeLadder) TextScreen.Click(Answer(true));
         Assert.Contains("You won one million!", TextScreen.Draw());
-        Assert.Equal("Clicked btWinnerOk.", TextScreen.Click("btWinnerOk"));
+        Assert.Null(TextScreen.Click("btWinnerOk"));
         Assert.Matches(@"<ScoreFirst>\s+Ann\s+\$ 1000000\s", TextScreen.Draw());
     }
 
