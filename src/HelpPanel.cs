@@ -32,12 +32,10 @@ public class HelpPanel : MonoBehaviour {
 		bool isFifthFifthUsed, 
 		bool isReloadUsed) {
 		
-		// Overlay shows when the lifeline is NOT used per the flags, so the arguments are applied
-		// inverted.
-		negativeHelpCall.SetActive(!isHelpCallUsed);
-		negativeAskAuditore.SetActive(!isAuditoreUsed);
-		negativeFifthFifth.SetActive(!isFifthFifthUsed);
-		negativeReload.SetActive(!isReloadUsed);
+		negativeHelpCall.SetActive(isHelpCallUsed);
+		negativeAskAuditore.SetActive(isAuditoreUsed);
+		negativeFifthFifth.SetActive(isFifthFifthUsed);
+		negativeReload.SetActive(isReloadUsed);
 
 		// Moving each overlay to last sibling draws it above the button's other children.
 		negativeHelpCall.transform.SetAsLastSibling();

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
@@ -33,13 +34,24 @@ public class GameTests
         return Find(name).GetComponent<Image>().sprite.name;
     }
 
+    static bool Clickable(string name)
+    {
+        return Find(name).GetComponent<Button>().interactable;
+    }
+
+    static void AssertTheCurrentQuestionCanBeAnswered()
+    {
+        string screen = TextScreen.Draw();
+        Assert.Contains(GameManager.Instance.GetCurrentQuestion().Text, screen);
+        Assert.Equal(4, Regex.Matches(screen, @"\[btAnswer_\d_isCorrect_\w+\] .+ \(\w_unansweredAnswerBackground\)\n").Count);
+        Assert.True(GameManager.Instance.IsInGameStatus(GameManager.CURRENT_GAME_STATUS.PLAYING));
+    }
+
     [Fact]
     public void StartShowsTheFirstQuestionWithClickableAnswers()
     {
         Scene.Load("Ann");
-        string screen = TextScreen.Draw();
-        Assert.Contains(GameManager.Instance.GetCurrentQuestion().Text, screen);
-        Assert.Equal(4, Regex.Matches(screen, @"\[btAnswer_\d_isCorrect_\w+\] .+ \(\w_unansweredAnswerBackground\)\n").Count);
+        AssertTheCurrentQuestionCanBeAnswered();
     }
 
     [Fact]
@@ -115,5 +127,67 @@ public class GameTests
         string screen = TextScreen.Draw();
         Assert.Equal("No button btWinnerOk is shown.", TextScreen.Click("btWinnerOk"));
         Assert.Equal(screen, TextScreen.Draw());
+    }
+
+    [Fact]
+    public void HelpBarDisablesAUsedLifelineAndAllWhileAHelpPanelIsOpen()
+    {
+        Scene.Load("Ann");
+        Assert.False(Find("negativeFifthFifth").activeSelf);
+        TextScreen.Click("btHelpFifthFifth");
+        Assert.True(Find("negativeFifthFifth").activeSelf);
+        Assert.False(Clickable("btHelpFifthFifth"));
+        Assert.True(Clickable("btHelpCall"));
+        TextScreen.Click("btHelpCall");
+        Assert.All(new[] { "btHelpCall", "btHelpAuditore", "btHelpReload", "btHelpUseCoins" }, name => Assert.False(Clickable(name)));
+    }
+
+    [Fact]
+    public void FiftyFiftyShowsTwoWrongAnswersWrong()
+    {
+        Scene.Load("Ann");
+        TextScreen.Click("btHelpFifthFifth");
+        string screen = TextScreen.Draw();
+        Assert.Equal(2, Regex.Matches(screen, @"isCorrect_False\] .+_wrongAnswerBackground").Count);
+        Assert.Matches(@"isCorrect_True\] .+_unansweredAnswerBackground", screen);
+    }
+
+    [Fact]
+    public void AudienceCastsAHundredVotesIgnoresAnswersAndOkResumes()
+    {
+        Scene.Load("Ann");
+        TextScreen.Click("btHelpAuditore");
+        var votes = Regex.Matches(TextScreen.Draw(), @"([A-D]): (\d+)%").ToDictionary(m => m.Groups[1].Value, m => int.Parse(m.Groups[2].Value));
+        Assert.Equal(100, votes.Values.Sum());
+        Assert.Contains("The audience says: " + votes.OrderByDescending(v => v.Value).First().Key, TextScreen.Draw());
+        TextScreen.Click(Answer(true));
+        Assert.True(GameManager.Instance.IsInGameStatus(GameManager.CURRENT_GAME_STATUS.PAUSED));
+        TextScreen.Click("btAuditoreOk");
+        AssertTheCurrentQuestionCanBeAnswered();
+    }
+
+    [Fact]
+    public void PhoneAFriendHearsTheFirstFriendChosenOnly()
+    {
+        Scene.Load("Ann");
+        TextScreen.Click("btHelpCall");
+        TextScreen.Click("btFriend2");
+        HelpCallPanel.Instance.ButtonClickHelpPerson1();
+        Engine.Run();
+        Assert.False(Find("btFriend1").activeSelf);
+        Assert.Matches(@"\[btFriend2\][^\[]+I'm sure the answer is [A-D]!", TextScreen.Draw());
+        TextScreen.Click("btCallOk");
+        AssertTheCurrentQuestionCanBeAnswered();
+    }
+
+    [Fact]
+    public void ReloadSwapsTheQuestionForAnotherShownTheSameWay()
+    {
+        Scene.Load("Ann");
+        var first = GameManager.Instance.GetCurrentQuestion();
+        TextScreen.Click("btHelpReload");
+        Assert.NotSame(first, GameManager.Instance.GetCurrentQuestion());
+        AssertTheCurrentQuestionCanBeAnswered();
+        Assert.False(Clickable("btHelpReload"));
     }
 }
