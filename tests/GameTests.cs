@@ -190,4 +190,19 @@ public class GameTests
         AssertTheCurrentQuestionCanBeAnswered();
         Assert.False(Clickable("btHelpReload"));
     }
+
+    [Fact]
+    public void CoinsPanelCreditsEachVideoWatchedAndOkResumes()
+    {
+        Scene.Load("Ann");
+        int video = CoinManager.Instance.CoinsForSmallVideo;
+        TextScreen.Click("btHelpUseCoins");
+        Assert.Contains("Coins available: 0", TextScreen.Draw());
+        Assert.Null(TextScreen.Click("btWatchVideo"));
+        Assert.Contains("Coins available: " + video, TextScreen.Draw());
+        Assert.Null(TextScreen.Click("btWatchVideo"));
+        Assert.Contains("Coins available: " + 2 * video, TextScreen.Draw());
+        TextScreen.Click("btCoinsOk");
+        AssertTheCurrentQuestionCanBeAnswered();
+    }
 }
