@@ -207,7 +207,7 @@ public class GameManager : MonoBehaviour
     public void ShowHelpFifthFifth()
     {
         isFifthFifthUsed = true;
-        GamePanel.Instance.AnimateHelpFifthFith();
+        GamePanel.Instance.AnimateHelpFifthFifth();
         UpdateHelpPanel();
     }
 

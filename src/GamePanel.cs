@@ -65,7 +65,7 @@ public class GamePanel : MonoBehaviour
 
     /// <summary>
     /// The button name carries the answer id and whether it is correct. WaitAndContinue and
-    /// AnimateHelpFifthFith find a button by rebuilding this name, so the format has to stay the
+    /// AnimateHelpFifthFifth find a button by rebuilding this name, so the format has to stay the
     /// same everywhere it is used.
     /// </summary>
     private string answerButtonNameFormat = "btAnswer_{0}_isCorrect_{1}";
@@ -426,7 +426,7 @@ public class GamePanel : MonoBehaviour
     /// / 2 = 2 and with 5 answers it becomes 4 / 2 = 2. The count is based on all answers, not only
     /// the wrong ones.
     /// </summary>
-    public void AnimateHelpFifthFith()
+    public void AnimateHelpFifthFifth()
     {
         int idx = 1;
         QuestionAnswer[] answers = GameManager.Instance.GetCurrentQuestion().Answers;
