@@ -60,7 +60,7 @@ public class GameManager : MonoBehaviour
     static public GameManager Instance { get { return _instance; } }
     static public Vector3 CenterScreenPoint { get { return new Vector3(Screen.width / 2f, Screen.height / 2f, 0); } }
     static public Vector3 HideScreenLeftPoint { get { return new Vector3(CenterScreenPoint.x - Screen.width, CenterScreenPoint.y, 0); } }
-    static public Vector3 HideScreenRigthPoint { get { return new Vector3(CenterScreenPoint.x + Screen.width, CenterScreenPoint.y, 0); } }
+    static public Vector3 HideScreenRightPoint { get { return new Vector3(CenterScreenPoint.x + Screen.width, CenterScreenPoint.y, 0); } }
 
     private void Awake()
     {

@@ -136,7 +136,7 @@ public class GamePanel : MonoBehaviour
             answerBtRect.SetSize(new Vector2(incWidth, hAnsHeight));
 
             // The button is parked off screen to the right until ShowQuestion moves it in.
-            bt.transform.position = new Vector3(GameManager.HideScreenRigthPoint.x, bt.transform.position.y, bt.transform.position.z);
+            bt.transform.position = new Vector3(GameManager.HideScreenRightPoint.x, bt.transform.position.y, bt.transform.position.z);
             btMain.image.sprite = GetButtonBackground(answer.Letter, BUTTON_STATE.UNANSWERED);
 
             btMain.GetComponentInChildren<Text>().text = string.Format("{0}", answer.Text);
@@ -262,7 +262,7 @@ public class GamePanel : MonoBehaviour
     {
         foreach (var questionButton in this.questionButtonList)
         {
-            iTween.MoveTo(questionButton, new Vector3(GameManager.HideScreenRigthPoint.x, questionButton.transform.position.y, questionButton.transform.position.z), velocity);
+            iTween.MoveTo(questionButton, new Vector3(GameManager.HideScreenRightPoint.x, questionButton.transform.position.y, questionButton.transform.position.z), velocity);
             yield return new WaitForSeconds(velocity / 10f);
         }
         yield return new WaitForSeconds(velocity / 2f);
