@@ -95,7 +95,7 @@ public class GamePanel : MonoBehaviour
         // most 10, which bounds the loop if Answers is unusually large.
         for (int i = 0; question.Answers.Length > questionButtonList.Count() && i < 10; i++)
         {
-            GameObject bt = (GameObject)Instantiate(pnQuestionAnswerTemplate, pnQuestionAnswerTemplate.transform.position, Quaternion.identity);
+            GameObject bt = Instantiate(pnQuestionAnswerTemplate, pnQuestionAnswerTemplate.transform.position, Quaternion.identity);
             questionButtonList.Add(bt);
         }
         // Every pooled button is reparented and turned off. The loop below then turns back on only
@@ -314,19 +314,12 @@ public class GamePanel : MonoBehaviour
         }
     }
 
-    /// <summary>
-    /// Copies the arguments into locals so that each lambda keeps its own question, answer and
-    /// button.
-    /// </summary>
     private void AddQuestionButtonListener(Question question, QuestionAnswer answer, Button bt)
     {
-        Question tempQuestion = question;
-        QuestionAnswer tempAnswer = answer;
-        Button tmpBt = bt;
         bt.onClick.RemoveAllListeners();
         bt.onClick.AddListener(() =>
         {
-            QuestionButtonListener(tempQuestion, tempAnswer, tmpBt);
+            QuestionButtonListener(question, answer, bt);
         });
     }
     /// <summary>

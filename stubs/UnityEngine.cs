@@ -21,11 +21,11 @@ namespace UnityEngine
             return (T)original.Clone();
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             var copy = (GameObject)original.Clone();
             copy.transform.position = position;
-            return copy;
+            return (T)(Object)copy;
         }
 
         internal virtual Object Clone()
