@@ -100,11 +100,8 @@ public class HelpAuditorePanel : MonoBehaviour
         }
         // Exactly 100 votes are cast, so each count is also a percentage.
         for (int i = 1; i <= 100; i++) {
-            int rnd = GameManager.Instance.GetRandom().Next(random.Count());
-            string letter = random[rnd];
-            int count = resp[letter];
-            count++;
-            resp[letter] = count;
+            string letter = random[GameManager.Instance.GetRandom().Next(random.Count())];
+            resp[letter]++;
         }
 
         if (soundEndTime > DateTime.Now)
