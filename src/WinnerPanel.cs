@@ -35,7 +35,7 @@ public class WinnerPanel : MonoBehaviour
 	#region Methods
     public void InitConfig()
     {
-        Debug.Log("WinnerPanel.Start");
+        Debug.Log("WinnerPanel.InitConfig");
 
         this.gameObject.SetActive(false);
     }
@@ -81,7 +81,7 @@ public class WinnerPanel : MonoBehaviour
 
     public void ButtonClick_Ok()
     {
-        Debug.Log("WiinerPanel.ButtonClick_Ok");
+        Debug.Log("WinnerPanel.ButtonClick_Ok");
 
         StartCoroutine(Hide(0.1f, () => {}));
         // Shown right away, without waiting for Hide's delay.
